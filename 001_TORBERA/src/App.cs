@@ -1,0 +1,40 @@
+using System;
+using Plugin.Settings;
+using Syncfusion.Licensing;
+using TORBERA.Model;
+using Xamarin.Forms;
+
+namespace TORBERA
+{
+    public partial class App : Application
+    {
+        public App()
+        {
+            SyncfusionLicenseProvider.RegisterLicense("YOUR-SYNCFUSION-LICENSE-KEY");
+            InitializeComponent();
+            if (CrossSettings.Current.Contains("ID"))
+            {
+                NavigationPage NP = new NavigationPage(new MasterPage());
+                MainPage = NP;
+            }
+            else
+            {
+                NavigationPage NP = new NavigationPage(new LoginPage());
+                MainPage = NP;
+            }
+        }
+
+        protected override void OnStart()
+        {
+
+        }
+
+        protected override void OnSleep()
+        {
+        }
+
+        protected override void OnResume()
+        {
+        }
+    }
+}

@@ -12,9 +12,9 @@ namespace TORBERA
         {
             SyncfusionLicenseProvider.RegisterLicense("YOUR-SYNCFUSION-LICENSE-KEY");
             InitializeComponent();
-            if (CrossSettings.Current.Contains("ID"))
+            if (CrossSettings.Current.Contains("UserName"))
             {
-                NavigationPage NP = new NavigationPage(new MasterPage());
+                NavigationPage NP = new NavigationPage(new FirstPage());
                 MainPage = NP;
             }
             else

@@ -27,10 +27,10 @@ namespace TORBERA
                     await Application.Current.MainPage.DisplayAlert("Update", "ทำการบันทึกรายการสำเร็จ", "OK");
                     switch (CrossDeviceInfo.Current.Platform)
                     {
-                        case Platform.Android:
+                        case Plugin.DeviceInfo.Abstractions.Platform.Android:
                             await Navigation.PushAsync(new MainPage());
                             break;
-                        case Platform.iOS:
+                        case Plugin.DeviceInfo.Abstractions.Platform.iOS:
                             await Application.Current.MainPage.Navigation.PushAsync(new MainPage());
                             break;
                     }                   
@@ -56,10 +56,10 @@ namespace TORBERA
         {
             switch (CrossDeviceInfo.Current.Platform)
             {
-                case Platform.Android:
+                case Plugin.DeviceInfo.Abstractions.Platform.Android:
                     await Navigation.PushAsync(new MainPage());
                     break;
-                case Platform.iOS:
+                case Plugin.DeviceInfo.Abstractions.Platform.iOS:
                     await Application.Current.MainPage.Navigation.PushAsync(new MainPage());
                     break;
             }

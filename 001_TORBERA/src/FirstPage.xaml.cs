@@ -165,7 +165,7 @@ namespace TORBERA
                 "Home",
                 "Change Password",
                 "Back",
-                "",
+                "New Task",
                 "",
                 "",
                 "",

@@ -1,5 +1,4 @@
 using Plugin.DeviceInfo;
-using ServiceHelpers;
 using Syncfusion.SfPullToRefresh.XForms;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Linq;
 using System.Threading;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static TORBERA.APIClass;
 
 namespace TORBERA
 {
@@ -141,7 +139,7 @@ namespace TORBERA
 
         private async void ListviewAllEvent_Tapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
-            var allEvents = e.ItemData as APIClass.AllEvent;
+            var allEvents = e.ItemData as AllEvent;
             // Loading stays visible after navigating; getAllEvent hides it again when this page
             // reappears and the reload finishes.
             Loading.IsVisible = true;

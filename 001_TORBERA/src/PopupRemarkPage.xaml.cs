@@ -10,6 +10,7 @@ namespace TORBERA
     public partial class PopupRemarkPage : ContentPage
     {
         static string emp;
+        static int trnId;
         static int transectionId;
         static int configfreId;
         static string idTransection;
@@ -21,6 +22,7 @@ namespace TORBERA
             string HduedateTransection, bool Hstatus)
         {
 			emp = Hemp;
+            trnId = id;
             transectionId = HtransectionId;
             configfreId = HconfigfreId;
             idTransection = HidTransection;
@@ -68,7 +70,7 @@ namespace TORBERA
                 {
                     await Application.Current.MainPage.DisplayAlert("แจ้งเตือน", "ทำรายการสำเร็จ", "OK");
                     await Navigation.PopModalAsync(false);
-                    await Application.Current.MainPage.Navigation.PushAsync(new DetailPage(emp, int.Parse(idTransection),
+                    await Application.Current.MainPage.Navigation.PushAsync(new DetailPage(emp, trnId,
                         transectionId, configfreId, duedateTransection, status));
                 }
 

@@ -67,7 +67,7 @@ namespace Plugin.LatestVersion
 
         public Task OpenAppInStore()
         {
-            Device.OpenUri(new Uri("market://details?id=" + Application.Current.GetType().Namespace));
+            Device.PlatformServices.OpenUriAction(new Uri("market://details?id=" + Application.Current.GetType().Namespace));
             return Task.CompletedTask;
         }
     }

@@ -106,13 +106,7 @@ public sealed class Phone : IDisposable
         return true;
     }
 
-    bool OnScreen(Func<Screen, bool> act)
-    {
-        var done = false;
-        looper.Post(_ => done = act(Screen.Current), null);
-        looper.Settle(TimeSpan.FromSeconds(60));
-        return done;
-    }
+    bool OnScreen(Func<Screen, bool> act) => looper.Invoke(() => act(Screen.Current));
 
     /// <summary>
     /// The screen once the app has settled.

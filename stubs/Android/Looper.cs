@@ -55,7 +55,14 @@ namespace Android.OS
         public override void Post(SendOrPostCallback work, object state)
         {
             Interlocked.Increment(ref pending);
-            queue.Add((() => work(state), true));
+            try
+            {
+                queue.Add((() => work(state), true));
+            }
+            catch (InvalidOperationException)
+            {
+                // The phone is off: nothing runs any more.
+            }
         }
 
         public override void Send(SendOrPostCallback work, object state)

@@ -76,7 +76,7 @@ app.MapPost(V2 + "PostData/EmpFrequency", async (HttpRequest r) =>
     var task = await Body<EmpTask>(r);
     return Change(() =>
     {
-        task.id = data.tasks.Select(t => t.id).DefaultIfEmpty().Max() + 1;
+        task.id = Data.Next(data.tasks.Select(t => t.id));
         task.createdate = DateTime.Today.ToString(Day.Iso);
         data.tasks.Add(task);
         return task.id.ToString();
@@ -104,7 +104,7 @@ app.MapPost(V1 + "PostData/PostLogDevice", async (HttpRequest r) =>
     var device = await Body<GetDevicePushNotic>(r);
     return Change(() =>
     {
-        device.id = data.devices.Select(d => d.id).DefaultIfEmpty().Max() + 1;
+        device.id = Data.Next(data.devices.Select(d => d.id));
         device.createdate = DateTime.Today.ToString(Day.Iso);
         data.devices.Add(device);
         return device.id.ToString();
@@ -207,6 +207,11 @@ class Data
         return seed;
     }
 
+    /// <summary>
+    /// The id after the highest of ids.
+    /// </summary>
+    public static int Next(IEnumerable<int> ids) => ids.DefaultIfEmpty().Max() + 1;
+
     public EmpTask Task(string id) => tasks.FirstOrDefault(t => t.id.ToString() == id);
 
     public Ferquency Frequency(EmpTask task) => frequencies.First(f => f.id == task.idfrequency);
@@ -218,7 +223,7 @@ class Data
 
     public Transection Add(Transection posted)
     {
-        posted.id = transactions.Select(t => t.id).DefaultIfEmpty().Max() + 1;
+        posted.id = Next(transactions.Select(t => t.id));
         transactions.Add(posted);
         history.Add(new HistoryModel { id = posted.id, status = posted.status, note = posted.note });
         return posted;

@@ -65,6 +65,7 @@ namespace TORBERA
 				reconnect.IsVisible = false;
                 // Auto sign-in reads the saved credentials, so a first launch with nothing stored
                 // goes on to the login screen.
+                CheckVersion();
                 CheckUserPassword(Setting.UserName, Setting.Password);
             }
         }

@@ -47,6 +47,29 @@ public class StartTests
     }
 
     [Fact]
+    public void SavedUserStart_OffersANewerStoreVersion_YesOpensTheStore()
+    {
+        var phone = new TestPhone();
+        phone.SignIn();
+        var settings = Path.Combine(phone.Folder, "phone.json");
+        var values = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(settings));
+        values["store-version"] = "9.1";
+        File.WriteAllText(settings, values.ToJsonString());
+
+        phone = phone.Restart();
+        Assert.Contains("!! New Version: :) ตอนนี้มีเวอร์ชั่นใหม่สำหรับ iCalendar กรุณา Update Version ใหม่? [Yes] [No]", phone.Screen);
+        var declined = phone.Do("tap No", "tap OK");
+        Assert.StartsWith("== MainPage ==", declined);
+        Assert.DoesNotContain(">> opened", declined);
+
+        phone = phone.Restart();
+        var accepted = phone.Do("tap Yes");
+        phone.Dispose();
+        Assert.Contains(">> opened market://details", accepted);
+        Assert.StartsWith("== MainPage ==", accepted);
+    }
+
+    [Fact]
     public void OfflineStart_AlertsAndOffersReconnect_WhichSignsInOnceOnline()
     {
         var phone = new TestPhone();

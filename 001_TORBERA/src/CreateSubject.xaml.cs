@@ -120,9 +120,8 @@ namespace TORBERA
 
         async void buttonSave_Clicked(object sender, EventArgs e)
         {
-            // Only null counts as missing here; fields cleared back to an empty string pass this
-            // check.
-            if (ComboboxFrequency.Text == null || Subject.Text == null || Notes.Text == null)
+            // A subject or notes cleared back to an empty string counts as missing too.
+            if (ComboboxFrequency.Text == null || string.IsNullOrEmpty(Subject.Text) || string.IsNullOrEmpty(Notes.Text))
             {
                 await DisplayAlert("แจ้งเตือน", ":) กรุณาตรวจสอบรายการที่กรอกให้ครบ", "OK");
 
@@ -142,9 +141,9 @@ namespace TORBERA
 
 
                     // The start date is sent as "yyyy-MM-dd" with an English culture so the year
-                    // follows the Gregorian calendar whatever the device culture is. An empty
-                    // result keeps the page open without any message.
-                    if ((await NetworkService.PostEvent(empId._empId, frequency, "" ,"" ,"", Subject.Text, Notes.Text, StartDatePicker.Date.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("EN")), "", "", "", "", "Active",empId._empId, "","")).Count() != 0)
+                    // follows the Gregorian calendar whatever the device culture is. An empty or
+                    // failed (null) result keeps the page open without any message.
+                    if ((await NetworkService.PostEvent(empId._empId, frequency, "" ,"" ,"", Subject.Text, Notes.Text, StartDatePicker.Date.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("EN")), "", "", "", "", "Active",empId._empId, "",""))?.Count() > 0)
                     {
 
                         await DisplayAlert("บันทึกสำเร็จ", ":) คุณได้ทำการบันทึกสำเร็จ", "OK");

@@ -89,10 +89,11 @@ namespace TORBERA
 
                 try
                 {
-                    WebClient webclient = new WebClient();
-
-                    webclient.DownloadString(listUserName.urlpic);
-                    ImageUser.Source = listUserName.urlpic;
+                    using (WebClient webclient = new WebClient())
+                    {
+                        webclient.DownloadString(listUserName.urlpic);
+                        ImageUser.Source = listUserName.urlpic;
+                    }
                 }
                 catch (Exception)
                 {
@@ -113,8 +114,8 @@ namespace TORBERA
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             var getLise = await NetworkService.GetByEvent(empId, frequencyId) ;
-            var filterList = getLise.Where(c=>c.id == freId);
-            if (filterList.Count() != 0)
+            var filterList = getLise?.Where(c=>c.id == freId);
+            if (filterList != null && filterList.Count() != 0)
             {
                var _ByEvent = filterList.ElementAt(0);
 
@@ -232,10 +233,11 @@ namespace TORBERA
             try
             {
 
-                WebClient webclient = new WebClient();
-
-                webclient.DownloadString(item.url);
-                Device.OpenUri(new Uri(item.url));
+                using (WebClient webclient = new WebClient())
+                {
+                    webclient.DownloadString(item.url);
+                    Device.OpenUri(new Uri(item.url));
+                }
             }
             catch (Exception)
             {
@@ -270,6 +272,7 @@ namespace TORBERA
 
                     var PostHeader = await NetworkService.PostHeader(emp, freId, "-", txt_Note.Text, "", "InActive", _duedate, emp, "-", "-", DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("EN")), "");
                     transHeaderId = PostHeader;
+                    takePhotofist = false;
                 }
 
                 var getIdpicture = await NetworkService.GetIdPicture(transHeaderId);
@@ -302,7 +305,7 @@ namespace TORBERA
 
                 Loading.IsVisible = true;
                 Loading.IsBusy = true;
-                FN_UploadImage();
+                await FN_UploadImage();
                 await Task.Delay(2000);
 
                 GetPictureToList(transHeaderId);
@@ -319,31 +322,31 @@ namespace TORBERA
 
         }
 
-        private async void FN_UploadImage()
+        private async Task FN_UploadImage()
         {
             try
             {
 
 
 
-                var MultipartFormData = new MultipartFormDataContent();
+                using (var MultipartFormData = new MultipartFormDataContent())
+                using (HttpClient client = new HttpClient())
+                {
+                    MultipartFormData.Add(new StreamContent(ImageFile.GetStream()), "\"file\"", "\"" + ImageFile.Path + "\"");
 
-                MultipartFormData.Add(new StreamContent(ImageFile.GetStream()), "\"file\"", "\"" + ImageFile.Path + "\"");
+                    string subFolder = $"{yearNow}/{monthNow}/{emp}/{freId.ToString()}";
+
+                    var response = await client.PostAsync("http://files.example/uploadfile/V2/api/File/Upload?projectname=WORKSMART&subfolder=" + subFolder, MultipartFormData);
+                    response.EnsureSuccessStatusCode();
 
 
-                HttpClient client = new HttpClient();
-
-                string subFolder = $"{yearNow}/{monthNow}/{emp}/{freId.ToString()}";
-
-                var response = await client.PostAsync("http://files.example/uploadfile/V2/api/File/Upload?projectname=WORKSMART&subfolder=" + subFolder, MultipartFormData);
-
-
-                var stringContent = await response.Content.ReadAsStringAsync();
+                    var stringContent = await response.Content.ReadAsStringAsync();
+                }
 
             }
             catch (Exception er)
             {
-                await DisplayAlert("Error UploadImage", "Can't upload image to server. Pleass capture screen send to IT Support." + er.Message, "");
+                await DisplayAlert("Error UploadImage", "Can't upload image to server. Pleass capture screen send to IT Support." + er.Message, "OK");
             }
 
         }
@@ -368,10 +371,11 @@ namespace TORBERA
             try
             {
 
-                WebClient webclient = new WebClient();
-
-                webclient.DownloadString(item.url);
-                Device.OpenUri(new Uri(item.url));
+                using (WebClient webclient = new WebClient())
+                {
+                    webclient.DownloadString(item.url);
+                    Device.OpenUri(new Uri(item.url));
+                }
             }
             catch (Exception)
             {

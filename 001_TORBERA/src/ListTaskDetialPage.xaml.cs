@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace TORBERA
 {
@@ -42,25 +43,23 @@ namespace TORBERA
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             DateNow.Text = DateTime.Now.ToString("dd/MM/yyyy", new CultureInfo("EN"));
-            // These three loaders are async void and are not awaited, so they run concurrently and
-            // finish in any order; each writes only its own controls. Exceptions from them are not
-            // caught here.
+            // These three loaders are not awaited, so they run concurrently and finish in any
+            // order; each writes only its own controls. Exceptions from them are not caught here.
             getDataEmp(empId._empId);
             getByEvent(emp, configfreId);
             getDetailEvent(emp, transectionId);
             base.OnAppearing();   
         }
 
-        private void PullToRefresh_Refreshing(object sender, EventArgs e)
+        private async void PullToRefresh_Refreshing(object sender, EventArgs e)
         {
-            // getDetailEvent is async void and not awaited, so IsRefreshing is cleared before the
-            // new data arrives; the spinner does not track the reload.
+            // The spinner shows until the reloaded rows have arrived.
             pullToRefresh.IsRefreshing = true;
-            getDetailEvent(emp, transectionId);
+            await getDetailEvent(emp, transectionId);
             pullToRefresh.IsRefreshing = false;
         }
 
-        private async void getDetailEvent(string empId, int frequencyId)
+        private async Task getDetailEvent(string empId, int frequencyId)
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             // Only "OneTime" and "Normal" load rows; any other answer leaves the list's previous
@@ -83,6 +82,8 @@ namespace TORBERA
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             var data = await NetworkService.GetByEvent(empId, configfreId);
+            if (data == null)
+                return;
             // _duedate holds yyyy-MM-dd (see constructor), while the rows from GetByEvent carry
             // duedate as dd/MM/yyyy, so it is re-parsed and re-formatted before comparing. Only a
             // row matching both this transaction id and the date fills the header; with no match,
@@ -114,9 +115,11 @@ namespace TORBERA
                 {
                     // The picture URL is fetched once only to test that it is reachable; any
                     // exception falls back to the bundled icon.
-                    WebClient wClient = new WebClient();
-                    wClient.DownloadString(getData.urlpic);
-                    ImageUser.Source = getData.urlpic;
+                    using (WebClient wClient = new WebClient())
+                    {
+                        wClient.DownloadString(getData.urlpic);
+                        ImageUser.Source = getData.urlpic;
+                    }
                 }
                 catch (Exception)
                 {

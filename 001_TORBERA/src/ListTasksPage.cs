@@ -52,14 +52,16 @@ namespace TORBERA
 
         /// <summary>
         /// Fire-and-forget from OnAppearing, so this runs again on every return to the page; the
-        /// busy indicator is only hidden after the list arrives, and an empty list throws at
-        /// ElementAt(0) before that.
+        /// busy indicator is hidden once the answer arrives, even an empty or failed one.
         /// </summary>
         private async void getByEvent(string empId, int frequencyId)
         {
             List<ByEventV2> byevent =await NetworkService.GetByEvent(empId, frequencyId);
-            ByEventV2 prj = byevent.ElementAt(0);
-            EventName.Text = prj.subject;
+            if (byevent != null && byevent.Count > 0)
+            {
+                ByEventV2 prj = byevent.ElementAt(0);
+                EventName.Text = prj.subject;
+            }
             ListViewListTask.ItemsSource = byevent;
 
             Loading.IsVisible = false;
@@ -81,9 +83,11 @@ namespace TORBERA
                 // a null or invalid URL, falls back to the bundled icon.png.
                 try
                 {
-                    WebClient webClient = new WebClient();
-                    string result = webClient.DownloadString(prj.urlpic);
-                    ImageUser.Source = prj.urlpic;
+                    using (WebClient webClient = new WebClient())
+                    {
+                        string result = webClient.DownloadString(prj.urlpic);
+                        ImageUser.Source = prj.urlpic;
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -66,9 +66,11 @@ namespace TORBERA
                 {
                     // The download only checks that the photo URL is reachable. Any failure falls
                     // back to the bundled icon.png.
-                    System.Net.WebClient client = new System.Net.WebClient();
-                    string html = client.DownloadString(_allEvent.urlpic);
-                    ImageUser.Source = _allEvent.urlpic;
+                    using (System.Net.WebClient client = new System.Net.WebClient())
+                    {
+                        string html = client.DownloadString(_allEvent.urlpic);
+                        ImageUser.Source = _allEvent.urlpic;
+                    }
                 }
                 catch (Exception)
                 {
@@ -82,13 +84,14 @@ namespace TORBERA
             Loading.IsVisible = true;
             Loading.IsBusy = true;
             var result = await NetworkService.GetAllEvent(empId._empId);
-            // An empty result shows frame2 with its Refresh button instead of the list.
-            if (result.Count() == 0)
+            // An empty result shows frame2 with its Refresh button instead of the list; a failed
+            // request (null) leaves both frames as they are.
+            if (result != null && result.Count() == 0)
             {
                 frame1.IsVisible = false;
                 frame2.IsVisible = true;
             }
-            else
+            else if (result != null)
             {
                 frame1.IsVisible = true;
                 frame2.IsVisible = false;

@@ -243,11 +243,10 @@ namespace TORBERA
         }
         public static async Task<string> PostPicture(string idpicture, int number, string url, string status, string createby)
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
-                    var client = new HttpClient();
                     var content = new StringContent(JsonConvert.SerializeObject(new PostPicture()
                     {
                         idpicture = idpicture,
@@ -277,11 +276,10 @@ namespace TORBERA
             string urlFile, string status, string createby, string editby, string remark)
 
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
-                    var client = new HttpClient();
                     var content = new StringContent(JsonConvert.SerializeObject(new PostEvent()
                     {
                         idemp = idemp,
@@ -324,11 +322,10 @@ namespace TORBERA
             string editby, string remark, string datetime, string statuswork)
 
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
-                    var client = new HttpClient();
                     var content = new StringContent(JsonConvert.SerializeObject(new PostHeader()
                     {
                         idemp = idemp,
@@ -363,7 +360,7 @@ namespace TORBERA
 
         public static async Task<bool> PutPasswordAsync(string empid, string password, string editby)
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
@@ -374,7 +371,6 @@ namespace TORBERA
 
 
                     var content = new StringContent(JsonConvert.SerializeObject(putdata), Encoding.UTF8, "application/json");
-                    var client = new HttpClient();
                     var response = await client.PutAsync("http://calendar-api.example/apicalendar/V2/api/PushData/PutPassword", content);
                     response.EnsureSuccessStatusCode();
                     var result = await response.Content.ReadAsStringAsync();
@@ -391,7 +387,7 @@ namespace TORBERA
 
         public static async Task<string> PutEmpUrl(string empId, string url)
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
@@ -400,7 +396,6 @@ namespace TORBERA
                     putdata.urlpic = url;
 
                     var content = new StringContent(JsonConvert.SerializeObject(putdata), Encoding.UTF8, "application/json");
-                    var client = new HttpClient();
                     var response = await client.PutAsync("http://calendar-api.example/apicalendar/V2/api/PushData/PutUpdateURL", content);
                     response.EnsureSuccessStatusCode();
                     var result = await response.Content.ReadAsStringAsync();
@@ -417,7 +412,7 @@ namespace TORBERA
 
         public static async Task<string> PutTranstionHeader(int idTrans, string note)
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
@@ -426,7 +421,6 @@ namespace TORBERA
                     putdata.status = "Active";
                     putdata.note = note;
                     var content = new StringContent(JsonConvert.SerializeObject(putdata), Encoding.UTF8, "application/json");
-                    var client = new HttpClient();
                     var response = await client.PutAsync("http://calendar-api.example/apicalendar/V2/api/PushData/Puttransectionstatus", content);
                     response.EnsureSuccessStatusCode();
                     var result = await response.Content.ReadAsStringAsync();
@@ -500,7 +494,7 @@ namespace TORBERA
             {
                 try
                 {
-                    var endpoint = "/apicalendar/V2/api/GetData/GetUserDevice?device=" + device + "&payid=" + payid + "";
+                    var endpoint = "/apicalendar/V2/api/GetData/GetUserDevice?device=" + Uri.EscapeDataString(device ?? "") + "&payid=" + Uri.EscapeDataString(payid ?? "") + "";
 
                     client.BaseAddress = new Uri("http://calendar-api.example");
 
@@ -524,11 +518,10 @@ namespace TORBERA
         /// </summary>
         public static async Task<RemarkColorBlackModel> PostRemarkColorBlack(RemarkColorBlackModel data)
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
-                    var client = new HttpClient();
                     var content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json");
 
                     var response = await client.PostAsync("http://calendar-api.example/apicalendar/V2/api/PostData/PostRemarkColorBlack", content);

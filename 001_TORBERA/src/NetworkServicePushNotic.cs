@@ -39,11 +39,10 @@ namespace TORBERA
            string token, string createby, string editby, string status)
 
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
-                    var client = new HttpClient();
                     var content = new StringContent(JsonConvert.SerializeObject(new PushNotic()
                     {
                         userid = userid,
@@ -74,11 +73,10 @@ namespace TORBERA
 
         public static async Task<string> PostPushNotiAsync(string appid, string contents)
         {
-            using (new HttpClient())
+            using (var client = new HttpClient())
             {
                 try
                 {
-                    var client = new HttpClient();
                     var data = new Data() { foo = "bar" };
                     var _contents = new Contents() { en = contents };
                     var content = new StringContent(JsonConvert.SerializeObject(new

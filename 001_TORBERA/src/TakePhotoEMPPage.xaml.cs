@@ -21,6 +21,7 @@ namespace TORBERA
         private string dateNow, monthNow, yearNow;
         private string fileName;
         private bool takePhotoFirst;
+        private bool takingPhoto;
 
         public TakePhotoEMPPage()
         {
@@ -65,7 +66,7 @@ namespace TORBERA
 
                 case Plugin.DeviceInfo.Abstractions.Platform.Android:
                     //act android code
-                    await Navigation.PushAsync(new MainPage());
+                    await Navigation.PopAsync();
                     break;
             }
         }
@@ -84,9 +85,11 @@ namespace TORBERA
 
                 try
                 {
-                    WebClient wc = new WebClient();
-                    string p = wc.DownloadString(m.urlpic);
-                    MainImage.Source = m.urlpic;
+                    using (WebClient wc = new WebClient())
+                    {
+                        string p = wc.DownloadString(m.urlpic);
+                        MainImage.Source = m.urlpic;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -100,31 +103,38 @@ namespace TORBERA
         {
             try
             {
-                MultipartFormDataContent form = new MultipartFormDataContent();
-                form.Add(new StreamContent(ImageFile.GetStream()), "\"file\"", $"\"{ImageFile.Path}\"");
-
-                HttpClient client = new HttpClient();
-                string projectname = "Profile";
-                string subFilename = empId._empId;
-                var response = await client.PostAsync($"http://cydevex-info2.example/uploadfile/V2/api/File/Upload?projectname={projectname}&subfolder={subFilename}", form);
-
-                await response.Content.ReadAsStringAsync();
-                if (await NetworkService.PutEmpUrl(empId._empId, "http://cydevex-info2.example/uploadfile/V2/" + projectname + "/File/" + subFilename + "/" + fileName + ".jpg") != "")
+                using (MultipartFormDataContent form = new MultipartFormDataContent())
+                using (HttpClient client = new HttpClient())
                 {
-                    
-                    await Application.Current.MainPage.DisplayAlert("CYDEVEX Calendar", "คุณได้ทำการเปลี่ยนรูป Profile สำเร็จ", "OK");
-                    fn_platform_close();
+                    form.Add(new StreamContent(ImageFile.GetStream()), "\"file\"", $"\"{ImageFile.Path}\"");
+
+                    string projectname = "Profile";
+                    string subFilename = empId._empId;
+                    var response = await client.PostAsync($"http://cydevex-info2.example/uploadfile/V2/api/File/Upload?projectname={projectname}&subfolder={subFilename}", form);
+                    response.EnsureSuccessStatusCode();
+
+                    await response.Content.ReadAsStringAsync();
+                    if (!string.IsNullOrEmpty(await NetworkService.PutEmpUrl(empId._empId, "http://cydevex-info2.example/uploadfile/V2/" + projectname + "/File/" + subFilename + "/" + fileName + ".jpg")))
+                    {
+
+                        await Application.Current.MainPage.DisplayAlert("CYDEVEX Calendar", "คุณได้ทำการเปลี่ยนรูป Profile สำเร็จ", "OK");
+                        fn_platform_close();
+                    }
                 }
             }
             catch (Exception ex)
             {
 
-                await DisplayAlert("Error UploadImage", $"Can't upload image to server. Pleass capture screen send to IT Support.{ex.Message}", "");
+                await DisplayAlert("Error UploadImage", $"Can't upload image to server. Pleass capture screen send to IT Support.{ex.Message}", "OK");
             }
         }
 
         private async void FN_TakePhoto()
         {
+            // One capture at a time: the constructor and the page's first appearing both ask for one.
+            if (takingPhoto)
+                return;
+            takingPhoto = true;
             try
             {
 
@@ -169,6 +179,11 @@ namespace TORBERA
             catch (Exception ex)
             {
                 Console.WriteLine("Request exception: " + ex.Message);
+                await DisplayAlert("Error TakePhoto", $"Can't take photo.{ex.Message}", "OK");
+            }
+            finally
+            {
+                takingPhoto = false;
             }
         }
 

@@ -102,7 +102,7 @@ public class HomeTests
     [Fact]
     public async Task ProfilePhoto_IsUploadedAndShownAsTheUsersPhoto_NoCameraAlerts()
     {
-        using var phone = new TestPhone();
+        var phone = new TestPhone();
         phone.SignIn();
 
         var page = phone.Do("tap hamburgerButton", "tap ImageUser");
@@ -112,7 +112,19 @@ public class HomeTests
         var url = (await NetworkService.GetUserDataEmp("1001"))[0].urlpic;
         Assert.Matches(@"^http://cydevex-info2\.example/uploadfile/V2/Profile/File/1001/1001\d+\.jpg$", url);
         Assert.Contains($"[image {url}]", phone.Do("tap OK", "tap hamburgerButton"));
+        Assert.StartsWith("== the app has closed ==", phone.Do("tap hamburgerButton", "back"));
 
-        Assert.Contains("!! No Camera: :( No camera avaiable [Close]", phone.Do("camera none", "tap ImageUser"));
+        phone = phone.Restart();
+        phone.Do("tap OK", "tap hamburgerButton", "tap ImageUser");
+        using (TestPhone.Fails("/uploadfile/"))
+            Assert.Contains("!! Error UploadImage: ", phone.Do("tap Save"));
+        using (TestPhone.Fails("/apicalendar/V2/api/PushData/PutUpdateURL"))
+            Assert.DoesNotContain("!! ", phone.Do("tap OK", "tap Save"));
+        Assert.StartsWith("== TakePhotoEMPPage ==", phone.Screen);
+        Assert.Equal(url, (await NetworkService.GetUserDataEmp("1001"))[0].urlpic);
+
+        Assert.Contains("!! No Camera: :( No camera avaiable [Close]", phone.Do("tap Cancel", "camera none", "tap hamburgerButton", "tap ImageUser"));
+        Assert.DoesNotContain("!! No Camera", phone.Do("tap Close"));
+        phone.Dispose();
     }
 }

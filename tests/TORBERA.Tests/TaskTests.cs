@@ -26,6 +26,13 @@ public class TaskTests
         await NetworkService.PutTranstionHeader(int.Parse(done), "Backed up");
         Assert.Contains($"- {Day(0)} | 3 | {Day(-3)}", phone.Do("pull"));
         Assert.Contains("!! : Note : Run the weekly backup and check that it restores. [OK]", phone.Do("tap Read More"));
+
+        Assert.StartsWith("== ListTasksPage ==", phone.Do("tap OK", "back", "back", "offline", "tap Weekly"));
+        phone.Do("online", "back", "tap Weekly", "tap Back up the database", "offline");
+        Assert.StartsWith("== DetailPage ==", phone.Do($"tap {Day(-10)} | 0 | {Day(-10)}"));
+        Assert.StartsWith("== ListTaskDetialPage ==", phone.Do("back"));
+        Assert.StartsWith("== ListTasksPage ==", phone.Do("back"));
+        Assert.StartsWith("== MainPage ==", phone.Do("back"));
     }
 
     [Fact]
@@ -63,6 +70,8 @@ public class TaskTests
             Assert.True((await new HttpClient().GetAsync(url)).IsSuccessStatusCode);
         Assert.Contains("!! ยกเลิก: คุณต้องการยกเลิกรายการหรือไม่", phone.Do("tap Cancel"));
         Assert.Contains("!! Connectivity Error", phone.Do("tap ยกเลิก", "offline", "tap Save"));
+        using (Fails("/uploadfile/"))
+            Assert.Contains("!! Error UploadImage: ", phone.Do("tap OK", "online", "tap ถ่ายรูป"));
 
         var list = phone.Do("tap OK", "online", "tap Save", "tap OK");
         Assert.StartsWith("== ListTaskDetialPage ==", list);
@@ -104,7 +113,8 @@ public class TaskTests
         Assert.Contains($"StartDatePicker: {Day(1)}", phone.Do("tap OK"));
         Assert.Contains("!! แจ้งเตือน: :) กรุณาตรวจสอบรายการที่กรอกให้ครบ",
             phone.Do("pick ComboboxFrequency Monthly", "type Subject Clean the filters", "tap Save"));
-        Assert.Contains("!! บันทึกสำเร็จ", phone.Do("tap OK", "type Notes Wash every filter.", $"pick StartDatePicker {Day(3)}", "tap Save"));
+        Assert.StartsWith("== CreateSubject ==", phone.Do("tap OK", "type Notes Wash every filter.", "offline", "tap Save"));
+        Assert.Contains("!! บันทึกสำเร็จ", phone.Do("online", $"pick StartDatePicker {Day(3)}", "tap Save"));
 
         Assert.Contains($"- Clean the filters | {Iso(3)} |", phone.Do("tap OK", "tap Back", "tap Monthly"));
     }

@@ -1,4 +1,6 @@
 using System.Globalization;
+using System.Net;
+using System.Net.Sockets;
 using TORBERA.Stubs;
 using Xunit;
 
@@ -53,4 +55,52 @@ sealed class TestPhone : IDisposable
     public static string Day(int days) => DateTime.Today.AddDays(days).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
     public void Dispose() => phone.Dispose();
+
+    /// <summary>
+    /// Until disposed, every request whose path starts with path is answered with 500; the rest of the network is as before.
+    /// </summary>
+    public static IDisposable Fails(string path) => new FailingServer(path);
+
+    sealed class FailingServer : IWebProxy, IDisposable
+    {
+        readonly IWebProxy network = HttpClient.DefaultProxy;
+        readonly HttpListener server = new HttpListener();
+        readonly Uri address;
+        readonly string path;
+
+        public FailingServer(string path)
+        {
+            this.path = path;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            address = new Uri($"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/");
+            probe.Stop();
+            server.Prefixes.Add($"http://*:{address.Port}/");
+            server.Start();
+            _ = Task.Run(async () =>
+            {
+                while (server.IsListening)
+                {
+                    var request = await server.GetContextAsync();
+                    request.Request.InputStream.CopyTo(Stream.Null);
+                    request.Response.StatusCode = 500;
+                    request.Response.Close();
+                }
+            });
+            HttpClient.DefaultProxy = this;
+        }
+
+        public ICredentials Credentials { get; set; }
+
+        public Uri GetProxy(Uri destination) =>
+            destination.AbsolutePath.StartsWith(path) ? address : network.GetProxy(destination);
+
+        public bool IsBypassed(Uri host) => false;
+
+        public void Dispose()
+        {
+            HttpClient.DefaultProxy = network;
+            server.Stop();
+        }
+    }
 }

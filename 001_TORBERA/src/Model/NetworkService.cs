@@ -13,52 +13,62 @@ namespace TORBERA.Model
         {
             if (!CrossConnectivity.Current.IsConnected) { return null; }
             string url = "http://203.0.113.10/WSCCPdb/service/WS_History.ashx?transectionId="+transectionId;
-            HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync(url);
-            string html = await response.Content.ReadAsStringAsync();
-            return JsonConvert.DeserializeObject<List<HistoryModel>>(html);
+            using (HttpClient client = new HttpClient())
+            {
+                HttpResponseMessage response = await client.GetAsync(url);
+                string html = await response.Content.ReadAsStringAsync();
+                return JsonConvert.DeserializeObject<List<HistoryModel>>(html);
+            }
         }
         public static async Task<List<RemarkColorBlackModel>> GetRemarkColorBlack(string id)
         {
             if (!CrossConnectivity.Current.IsConnected) { return null; }
             string url = "http://203.0.113.10/WSCCPdb/service/WS_RemarkColorblack.ashx?Id=" + id;
-            HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync(url);
-            string html = await response.Content.ReadAsStringAsync();
-            return JsonConvert.DeserializeObject<List<RemarkColorBlackModel>>(html);
+            using (HttpClient client = new HttpClient())
+            {
+                HttpResponseMessage response = await client.GetAsync(url);
+                string html = await response.Content.ReadAsStringAsync();
+                return JsonConvert.DeserializeObject<List<RemarkColorBlackModel>>(html);
+            }
         }
         public static async Task<RemarkColorBlackModel> PostRemarkColorBlack(RemarkColorBlackModel remarkColorblack)
         {
             if (!CrossConnectivity.Current.IsConnected) { return null; }
             string url = "http://203.0.113.10/WSCCPdb/service/WS_RemarkColorblack.ashx";
-            HttpClient client = new HttpClient();
-            string json = JsonConvert.SerializeObject(remarkColorblack);
-            StringContent queryString = new StringContent(json);
-            HttpResponseMessage response = await client.PostAsync(url, queryString);
-            string html = await response.Content.ReadAsStringAsync();
-            return JsonConvert.DeserializeObject<List<RemarkColorBlackModel>>(html)[0];
+            using (HttpClient client = new HttpClient())
+            {
+                string json = JsonConvert.SerializeObject(remarkColorblack);
+                StringContent queryString = new StringContent(json);
+                HttpResponseMessage response = await client.PostAsync(url, queryString);
+                string html = await response.Content.ReadAsStringAsync();
+                return JsonConvert.DeserializeObject<List<RemarkColorBlackModel>>(html)[0];
+            }
 
         }
         public static async Task<List<TransectionStatus>> getTransectionStatus(string id)
         {
             if (!CrossConnectivity.Current.IsConnected) { return null; }
             string url = "http://203.0.113.10/WSCCPdb/service/WS_TransectionStatus.ashx?Id="+id;
-            HttpClient client = new HttpClient();
-            HttpResponseMessage response = await client.GetAsync(url);
-            string html = await response.Content.ReadAsStringAsync();
-            return JsonConvert.DeserializeObject<List<TransectionStatus>>(html);
+            using (HttpClient client = new HttpClient())
+            {
+                HttpResponseMessage response = await client.GetAsync(url);
+                string html = await response.Content.ReadAsStringAsync();
+                return JsonConvert.DeserializeObject<List<TransectionStatus>>(html);
+            }
         }
         public static async Task<TransectionStatus> PostTransectionStatusAsync(TransectionStatus transectionStatus)
         {
             if (!CrossConnectivity.Current.IsConnected) { return null; }
 
             string url = "http://203.0.113.10/WSCCPdb/service/WS_TransectionStatus.ashx";
-            HttpClient client = new HttpClient();
-            string json = JsonConvert.SerializeObject(transectionStatus);
-            StringContent queryString = new StringContent(json);
-            HttpResponseMessage response = await client.PostAsync(url, queryString);
-            string html = await response.Content.ReadAsStringAsync();
-            return JsonConvert.DeserializeObject<List<TransectionStatus>>(html)[0];
+            using (HttpClient client = new HttpClient())
+            {
+                string json = JsonConvert.SerializeObject(transectionStatus);
+                StringContent queryString = new StringContent(json);
+                HttpResponseMessage response = await client.PostAsync(url, queryString);
+                string html = await response.Content.ReadAsStringAsync();
+                return JsonConvert.DeserializeObject<List<TransectionStatus>>(html)[0];
+            }
         }
     }
 }

@@ -200,7 +200,7 @@ namespace TORBERA
                 var confirm = await Application.Current.MainPage.DisplayAlert("ออกจากระบบ", "คุณต้องการออกจากระบบหรือไม่", "ตกลง", "ยกเลิก");
                 if (confirm)
                 {
-
+                    await NetworkServicePushNotic.DeletePlayerId(empId._empId, empId.playerId);
                     Setting.RemoveUserName();
                     Setting.RemovePassword();
 

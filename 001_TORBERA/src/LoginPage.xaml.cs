@@ -22,12 +22,12 @@ namespace TORBERA
 
         private async void CheckUserPassword(string userName, string password)
         {
-            if ((userName != "" || password != ""))
+            if (userName != "" || password != "")
             {
-                var c = await NetworkService.GetUserPassword(userName, password);
-                if ((c.Count() != 0))
+                var resultLogin = await NetworkService.GetUserPassword(userName, password);
+                if (resultLogin.Count() != 0)
                 {
-                    empId._empId = c.ElementAt(0).empid;
+                    empId._empId = resultLogin.ElementAt(0).empid;
                     Setting.UserName = userName;
                     Setting.Password = password;
 
@@ -50,14 +50,14 @@ namespace TORBERA
             empId.playerId = userID;
             empId.deviceId = modelDevice;
 
-            if ((pushToken == null))
+            if (pushToken == null)
             {
                 pushToken = "";
             }
 
-            var c2 = await NetworkServicePushNotic.GetDevice(empId._empId);
-            var check = c2.Where((GetDevicePushNotic c) => c.payid == userID).Count();
-            if ((check == 0))
+            var devices = await NetworkServicePushNotic.GetDevice(empId._empId);
+            var check = devices.Where(c => c.payid == userID).Count();
+            if (check == 0)
             {
                 NetworkServicePushNotic.PostPlayerId(empId._empId, platformDevice.ToString(), modelDevice, userID, pushToken, Setting.UserName, "", "Active");
             }

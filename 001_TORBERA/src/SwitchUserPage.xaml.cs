@@ -28,10 +28,10 @@ namespace TORBERA
         private async void listUser_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var user = e.SelectedItem as SwichUserModel;
-            var c = await NetworkService.GetUserPassword(user.UserName, user.Password);
-            if (c != null && c.Count() != 0)
+            var resultLogin = await NetworkService.GetUserPassword(user.UserName, user.Password);
+            if (resultLogin != null && resultLogin.Count() != 0)
             {
-                empId._empId = c.ElementAt(0).empid;
+                empId._empId = resultLogin.ElementAt(0).empid;
                 Setting.UserName = user.UserName;
                 Setting.Password = user.Password;
                 await Navigation.PopAsync(false);

@@ -32,7 +32,7 @@ namespace TORBERA
             listView.ItemsSource = lstHome;
             // Subscribed once in the constructor; subscribing in OnAppearing would add another
             // handler on every return to this page.
-            pullToRefresh.Refreshing += PullToRefreshx_Refreshing;
+            pullToRefresh.Refreshing += PullToRefresh_Refreshing;
         }
 
         protected override void OnAppearing()
@@ -44,7 +44,7 @@ namespace TORBERA
             base.OnAppearing();
         }
 
-        private void PullToRefreshx_Refreshing(object sender, EventArgs e)
+        private void PullToRefresh_Refreshing(object sender, EventArgs e)
         {
             // getAllEvent is not awaited, so the flag is cleared as soon as the request starts;
             // the Loading indicator covers the actual wait.
@@ -59,8 +59,8 @@ namespace TORBERA
             if (resultLogin != null)
             {
                 // Only the first returned record is used for the name and photo.
-                var _allEvent = resultLogin.ElementAt(0);
-                UserName.Text = _allEvent.name + " " + _allEvent.surname;
+                var userEmp = resultLogin.ElementAt(0);
+                UserName.Text = userEmp.name + " " + userEmp.surname;
 
                 try
                 {
@@ -68,8 +68,8 @@ namespace TORBERA
                     // back to the bundled icon.png.
                     using (System.Net.WebClient client = new System.Net.WebClient())
                     {
-                        string html = client.DownloadString(_allEvent.urlpic);
-                        ImageUser.Source = _allEvent.urlpic;
+                        client.DownloadString(userEmp.urlpic);
+                        ImageUser.Source = userEmp.urlpic;
                     }
                 }
                 catch (Exception)
@@ -142,13 +142,12 @@ namespace TORBERA
 
         private async void ListviewAllEvent_Tapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
-            var allEvents = e.ItemData as AllEvent;
+            var allEvent = e.ItemData as AllEvent;
             // Loading stays visible after navigating; getAllEvent hides it again when this page
             // reappears and the reload finishes.
             Loading.IsVisible = true;
             Loading.IsBusy = true;
-            int id = allEvents.id;
-            await Application.Current.MainPage.Navigation.PushAsync(new ListTasksPage(allEvents.idEmp, id), false);
+            await Application.Current.MainPage.Navigation.PushAsync(new ListTasksPage(allEvent.idEmp, allEvent.id), false);
         }
 
         private async void NewTask_Clicked(object sender, EventArgs e)

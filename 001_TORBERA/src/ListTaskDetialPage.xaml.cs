@@ -91,12 +91,12 @@ namespace TORBERA
             var getDueDate = data.Where(c => c.id == this.transectionId && c.duedate == DateTime.Parse(_duedate).ToString("dd/MM/yyyy"));
             if(getDueDate.Count() != 0)
             {
-                var getEventName = getDueDate.ElementAt(0);
-                EventName.Text = getEventName.subject;
-                Subject.Text = "Subject : " + getEventName.subjectX;
-                Notes.Text = "Note : " + getEventName.detailempfre;
-                CreateDate.Text = "วันที่สร้าง : " + getEventName.createdate;
-                StartDate.Text = "วันที่เริ่มทำ : " + getEventName.stratfigdate;
+                var task = getDueDate.ElementAt(0);
+                EventName.Text = task.subject;
+                Subject.Text = "Subject : " + task.subjectX;
+                Notes.Text = "Note : " + task.detailempfre;
+                CreateDate.Text = "วันที่สร้าง : " + task.createdate;
+                StartDate.Text = "วันที่เริ่มทำ : " + task.stratfigdate;
             }
         }
 
@@ -109,16 +109,16 @@ namespace TORBERA
             {
                 // Assumes a non-null result has at least one element; an empty collection makes
                 // ElementAt(0) throw.
-                var getData = data.ElementAt(0);
-                UserName.Text = getData.name + " " + getData.surname;
+                var userEmp = data.ElementAt(0);
+                UserName.Text = userEmp.name + " " + userEmp.surname;
                 try
                 {
                     // The picture URL is fetched once only to test that it is reachable; any
                     // exception falls back to the bundled icon.
                     using (WebClient wClient = new WebClient())
                     {
-                        wClient.DownloadString(getData.urlpic);
-                        ImageUser.Source = getData.urlpic;
+                        wClient.DownloadString(userEmp.urlpic);
+                        ImageUser.Source = userEmp.urlpic;
                     }
                 }
                 catch (Exception)

@@ -59,8 +59,8 @@ namespace TORBERA
             List<ByEventV2> byevent =await NetworkService.GetByEvent(empId, frequencyId);
             if (byevent != null && byevent.Count > 0)
             {
-                ByEventV2 prj = byevent.ElementAt(0);
-                EventName.Text = prj.subject;
+                ByEventV2 task = byevent.ElementAt(0);
+                EventName.Text = task.subject;
             }
             ListViewListTask.ItemsSource = byevent;
 
@@ -76,8 +76,8 @@ namespace TORBERA
             // Only a null list is guarded; a non-null empty list still fails at ElementAt(0).
             if (luserEmp !=null)
             {
-                Checklogin prj = luserEmp.ElementAt(0);
-                UserName.Text = prj.name + " " +prj.surname;
+                Checklogin userEmp = luserEmp.ElementAt(0);
+                UserName.Text = userEmp.name + " " +userEmp.surname;
 
                 // The photo URL is fetched once only to confirm it answers; any failure, including
                 // a null or invalid URL, falls back to the bundled icon.png.
@@ -85,11 +85,11 @@ namespace TORBERA
                 {
                     using (WebClient webClient = new WebClient())
                     {
-                        string result = webClient.DownloadString(prj.urlpic);
-                        ImageUser.Source = prj.urlpic;
+                        webClient.DownloadString(userEmp.urlpic);
+                        ImageUser.Source = userEmp.urlpic;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     ImageUser.Source = "icon.png";
                 }
@@ -178,12 +178,12 @@ namespace TORBERA
 
         private async void ListViewListTask_Tapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
-            // ItemData is cast with as, so a tapped item of another type leaves prj null.
-            ByEventV2 prj = e.ItemData as ByEventV2;
+            // ItemData is cast with as, so a tapped item of another type leaves task null.
+            ByEventV2 task = e.ItemData as ByEventV2;
 
             // The frequency id is carried into the details page together with the tapped task's
             // employee, id and due date.
-            await Application.Current.MainPage.Navigation.PushAsync(new ListTaskDetialPage(prj.idEmp, prj.id, configFerquencyId,prj.duedate), false);
+            await Application.Current.MainPage.Navigation.PushAsync(new ListTaskDetialPage(task.idEmp, task.id, configFerquencyId,task.duedate), false);
         }
 
         private async void SfRadialMenu_Opening(object sender, Syncfusion.SfRadialMenu.XForms.OpeningEventArgs e)

@@ -82,8 +82,8 @@ namespace TORBERA
 
             if (getListEmp != null)
             {
-                var listUserName = getListEmp.ElementAt(0);
-                UserName.Text = listUserName.name + " " + listUserName.surname;
+                var userEmp = getListEmp.ElementAt(0);
+                UserName.Text = userEmp.name + " " + userEmp.surname;
 
                 #region try รูป
 
@@ -91,8 +91,8 @@ namespace TORBERA
                 {
                     using (WebClient webclient = new WebClient())
                     {
-                        webclient.DownloadString(listUserName.urlpic);
-                        ImageUser.Source = listUserName.urlpic;
+                        webclient.DownloadString(userEmp.urlpic);
+                        ImageUser.Source = userEmp.urlpic;
                     }
                 }
                 catch (Exception)
@@ -113,17 +113,17 @@ namespace TORBERA
         private async void getByEvent(string empId,int frequencyId)
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-            var getLise = await NetworkService.GetByEvent(empId, frequencyId) ;
-            var filterList = getLise?.Where(c=>c.id == freId);
+            var byEvents = await NetworkService.GetByEvent(empId, frequencyId) ;
+            var filterList = byEvents?.Where(c=>c.id == freId);
             if (filterList != null && filterList.Count() != 0)
             {
-               var _ByEvent = filterList.ElementAt(0);
+               var task = filterList.ElementAt(0);
 
-                EventName.Text = _ByEvent.subject;
-                Subject.Text = "Subject : " + _ByEvent.subjectX;
-                Notes.Text = "Note : " + _ByEvent.detailempfre;
-                CreateDate.Text = "วันที่สร้าง : " + _ByEvent.createdate;
-                StartDate.Text = "วันที่เริ่มทำ : " + _ByEvent.stratfigdate;
+                EventName.Text = task.subject;
+                Subject.Text = "Subject : " + task.subjectX;
+                Notes.Text = "Note : " + task.detailempfre;
+                CreateDate.Text = "วันที่สร้าง : " + task.createdate;
+                StartDate.Text = "วันที่เริ่มทำ : " + task.stratfigdate;
 
 
                 if (displayStatus == true)
@@ -132,12 +132,12 @@ namespace TORBERA
 
                     if (getTran.Count() != 0)
                     {
-                        var list = getTran.ElementAt(0);
+                        var trn = getTran.ElementAt(0);
 
-                        txt_Note.Text = list.note;
+                        txt_Note.Text = trn.note;
                         txt_Note.IsEnabled = false;
-                        CreateDate.Text = "วันที่ทำ : " + list.datetime;
-                        StartDate.Text = "Duedate : " + list.duedate;
+                        CreateDate.Text = "วันที่ทำ : " + trn.datetime;
+                        StartDate.Text = "Duedate : " + trn.duedate;
                         buttonTakePhoto.IsVisible = false;
                         buttonSave.IsVisible = false;
                         buttonCancel.IsVisible = false;
@@ -221,7 +221,7 @@ namespace TORBERA
 
         #endregion
 
-        #region 2.Code-Behind
+        #region Code-Behind
 
         [Obsolete]
         private async void ListViewListTask_Tapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
@@ -270,14 +270,11 @@ namespace TORBERA
                 if (takePhotofist == true)
                 {
 
-                    var PostHeader = await NetworkService.PostHeader(emp, freId, "-", txt_Note.Text, "", "InActive", _duedate, emp, "-", "-", DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("EN")), "");
-                    transHeaderId = PostHeader;
+                    transHeaderId = await NetworkService.PostHeader(emp, freId, "-", txt_Note.Text, "", "InActive", _duedate, emp, "-", "-", DateTime.Now.ToString("yyyy-MM-dd", new CultureInfo("EN")), "");
                     takePhotofist = false;
                 }
 
-                var getIdpicture = await NetworkService.GetIdPicture(transHeaderId);
-
-                int idPicture = getIdpicture;
+                int idPicture = await NetworkService.GetIdPicture(transHeaderId);
                 idPicture = idPicture + 1;
 
 
@@ -340,7 +337,7 @@ namespace TORBERA
                     response.EnsureSuccessStatusCode();
 
 
-                    var stringContent = await response.Content.ReadAsStringAsync();
+                    await response.Content.ReadAsStringAsync();
                 }
 
             }

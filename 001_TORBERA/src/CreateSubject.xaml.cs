@@ -40,11 +40,11 @@ namespace TORBERA
             {
                 // Only the first record is shown; an empty list would throw here, because only
                 // null is checked.
-                Checklogin EmpList = dataList.ElementAt(0);
-                UserName.Text = EmpList.name + " " + EmpList.surname;
+                Checklogin userEmp = dataList.ElementAt(0);
+                UserName.Text = userEmp.name + " " + userEmp.surname;
 
-                EmpName.Text = "Name : " + EmpList.name;
-                Position.Text = "Position : " + EmpList.detaillposition;
+                EmpName.Text = "Name : " + userEmp.name;
+                Position.Text = "Position : " + userEmp.detaillposition;
                 CrateDate.Text = "Create : " + DateTime.Now.ToString("dd-MM-yyyy", new System.Globalization.CultureInfo("EN"));
 
             }
@@ -135,9 +135,7 @@ namespace TORBERA
                 // through to the same warning.
                 if (item != null)
                 {
-                    // TryParse leaves frequency at 0 if the ID text is not an integer, and that 0
-                    // is still posted.
-                    int.TryParse((item as FerquencyInfo).ID.ToString(), out int frequency);
+                    int frequency = (item as FerquencyInfo).ID;
 
 
                     // The start date is sent as "yyyy-MM-dd" with an English culture so the year

@@ -81,17 +81,17 @@ namespace TORBERA
             List<Checklogin> itemEmp = await NetworkService.GetUserDataEmp(empId);
             if (itemEmp != null && itemEmp.Count > 0)
             {
-                Checklogin m = itemEmp.ElementAt(0);
+                Checklogin userEmp = itemEmp.ElementAt(0);
 
                 try
                 {
                     using (WebClient wc = new WebClient())
                     {
-                        string p = wc.DownloadString(m.urlpic);
-                        MainImage.Source = m.urlpic;
+                        wc.DownloadString(userEmp.urlpic);
+                        MainImage.Source = userEmp.urlpic;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     MainImage.Source = "icon.png";
                 }
@@ -152,7 +152,7 @@ namespace TORBERA
                     ImageFile.Dispose();
                 }
 
-                MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                ImageFile = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     SaveToAlbum = false,
                     Name = fileName,
@@ -161,7 +161,6 @@ namespace TORBERA
                     CustomPhotoSize = 50,
                     CompressionQuality = 50
                 });
-                ImageFile = file;
                 if (ImageFile == null)
                     takePhotoFirst = false;
                 else

@@ -226,13 +226,7 @@ namespace TORBERA
                     response.EnsureSuccessStatusCode();
 
                     var result = await response.Content.ReadAsStringAsync();
-                    var rx = JsonConvert.DeserializeObject<List<PostPicture>>(result);
-                    var num = 0;
-                    if (rx.Count == 0)
-                        num = 0;
-                    else
-                        num = rx.Count;
-                    return num;
+                    return JsonConvert.DeserializeObject<List<PostPicture>>(result).Count;
                 }
                 catch (HttpRequestException httpRequestException)
                 {

@@ -38,7 +38,7 @@ namespace TORBERA
         {
             var myDate = System.DateTime.ParseExact(duedateTransection, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             var _duedate = myDate.ToString("yyyy-MM-dd", new System.Globalization.CultureInfo("EN"));
-            IEnumerable<RemarkColorBlackModel> result = (await NetworkService.GetRemarkColorBlack(idTransection.ToString())).Where(c => c.DueDate == _duedate);
+            IEnumerable<RemarkColorBlackModel> result = (await NetworkService.GetRemarkColorBlack(idTransection)).Where(c => c.DueDate == _duedate);
          
             if (result.Count() > 0)
             {
@@ -59,7 +59,7 @@ namespace TORBERA
                 {
                     EmpId = emp,
                     DueDate = _duedate,
-                    idEmpFrequency = idTransection.ToString(),
+                    idEmpFrequency = idTransection,
                     Note = txtremark.Text.Trim(),
                     Status = "Active",
                     CreateUser = emp,

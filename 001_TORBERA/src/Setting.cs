@@ -15,7 +15,7 @@ namespace TORBERA
         const string Pass = "Password";
                 
 
-        public static string UserName { get { return AppSettings.GetValueOrDefault(Userkey, String.Empty,null); } set { AppSettings.AddOrUpdateValue(Userkey, value,null); } }
+        public static string UserName { get { return AppSettings.GetValueOrDefault(Userkey, String.Empty); } set { AppSettings.AddOrUpdateValue(Userkey, value); } }
 
         public static string Password
         {
@@ -27,11 +27,11 @@ namespace TORBERA
                 // plain-settings value is moved across and deleted.
                 if (value == null)
                 {
-                    value = AppSettings.GetValueOrDefault(Pass, String.Empty, null);
+                    value = AppSettings.GetValueOrDefault(Pass, String.Empty);
                     if (!String.IsNullOrEmpty(value))
                     {
                         SecureStorage.SetAsync(Pass, value).GetAwaiter().GetResult();
-                        AppSettings.Remove(Pass, null);
+                        AppSettings.Remove(Pass);
                     }
                 }
                 // Callers always get a string, never null, so the empty check in CheckUserPassword
@@ -42,7 +42,7 @@ namespace TORBERA
             {
                 // Any plain-settings copy is removed on every write, so the password lives only in
                 // secure storage.
-                AppSettings.Remove(Pass, null);
+                AppSettings.Remove(Pass);
                 // Setting an empty or null value clears the stored password instead of saving an
                 // empty string.
                 if (String.IsNullOrEmpty(value))
@@ -58,15 +58,15 @@ namespace TORBERA
 
         public static void RemoveUserName()
         {
-            AppSettings.Remove("UserName", null);
+            AppSettings.Remove(Userkey);
         }
 
         public static void RemovePassword()
         {
             // Both stores are cleared, since the password may still be in plain settings if it was
             // never read after an update.
-            AppSettings.Remove("Password", null);
-            SecureStorage.Remove("Password");
+            AppSettings.Remove(Pass);
+            SecureStorage.Remove(Pass);
         }
 
     }
